@@ -964,6 +964,8 @@ namespace Gardelia.RightsManage
 		{
 			try
 			{
+				//先选中首节点，保存当前节点的修改后再删除
+				this.tvUsers.SelectedNode=this.tvUsers.Nodes[0];
 				string group=tnUserNow.Text;
 				if(tnUserNow.Text==DA.AdminGroup)
 				{
@@ -1026,6 +1028,7 @@ namespace Gardelia.RightsManage
 
 		private void miDelUser_Click(object sender, System.EventArgs e)
 		{
+			this.tvUsers.SelectedNode=this.tvUsers.Nodes[0];
 			string userid=(string)tnUserNow.Tag;
 			if(userid==DA.AdminUserID)
 			{
