@@ -19,6 +19,7 @@ namespace Gardelia.RightsManage.Tests
 		private const BindingFlags Private=BindingFlags.Instance|BindingFlags.NonPublic;
 		private Exception error;
 		private List<string> messages=new List<string>();
+		private DialogResult answer=DialogResult.OK;
 		private FrmMenuPermissions f;
 
 		public FrmMenuPermissionsTests()
@@ -96,7 +97,6 @@ namespace Gardelia.RightsManage.Tests
 				AddGroup("sales","财务部");
 				Assert.Equal("财务部",Node("sales").Tag);
 				Assert.Equal("财务部",Row("Group","usergroup='sales'")["userbm"]);
-				Answer(DialogResult.OK);
 				AddGroup("ops","");
 				Assert.Equal(new string[] {"该组已经存在！"},messages);
 				Assert.Equal(4,DA.DSMenuManage.Tables["Group"].Rows.Count);
@@ -114,7 +114,6 @@ namespace Gardelia.RightsManage.Tests
 				Assert.NotEqual("secret",dr["userpwd"]);
 				Press(Node("User2"),MouseButtons.Left);
 				Assert.Equal("secret",Get<TextBox>("txtUserPwd").Text);
-				Answer(DialogResult.OK);
 				AddUser("dev","u1","Other","");
 				Assert.Equal(new string[] {"该用户代码已经存在！"},messages);
 				Assert.Empty(Node("dev").Nodes);
@@ -135,13 +134,11 @@ namespace Gardelia.RightsManage.Tests
 				Get<TextBox>("txtUserPwd").Text="new";
 				Press(Node("dev"),MouseButtons.Left);
 				Get<TextBox>("txtGroup").Text="ops2";
-				Answer(DialogResult.OK);
 				Press(Node("User9"),MouseButtons.Left);
 				Assert.Equal("dev",Get<TreeView>("tvUsers").SelectedNode.Text);
 				Get<TextBox>("txtGroup").Text="dev";
 				Press(Node("User9"),MouseButtons.Left);
 				Get<TextBox>("txtUserID").Text="super";
-				Answer(DialogResult.OK);
 				Press(Node("dev"),MouseButtons.Left);
 				Assert.Equal(new string[] {"该组已存在！","该用户已存在！"},messages);
 				Assert.Equal("User9",Get<TreeView>("tvUsers").SelectedNode.Text);
@@ -160,16 +157,17 @@ namespace Gardelia.RightsManage.Tests
 		{
 			Open(delegate
 			{
+				Press(Node("User1"),MouseButtons.Left);
 				Press(Node("User1"),MouseButtons.Right);
 				Assert.True(Get<MenuItem>("miDelUser").Visible);
 				Call("miDelUser_Click");
 				Assert.Null(Node("User1"));
 				Assert.Empty(DA.DSMenuManage.Tables["User"].Select("userid='u1'"));
-				Answer(DialogResult.OK);
 				Press(Node("默认管理员"),MouseButtons.Right);
 				Call("miDelUser_Click");
-				Assert.Equal(new string[] {"默认管理员是系统预置用户，不能删除！"},messages);
 				Assert.NotNull(Node("默认管理员"));
+				Press(Node("dev"),MouseButtons.Left);
+				Assert.Equal(new string[] {"默认管理员是系统预置用户，不能删除！"},messages);
 			});
 		}
 
@@ -180,11 +178,10 @@ namespace Gardelia.RightsManage.Tests
 			{
 				Press(Node("ops"),MouseButtons.Left);
 				Check(Get<UltraTree>("treeMenu").Nodes[0].Nodes[0].Nodes[0]);
-				Answer(DialogResult.Yes);
+				answer=DialogResult.Yes;
 				Press(Node("ops"),MouseButtons.Right);
 				Call("miDelGroup_Click");
 				Assert.Null(Node("ops"));
-				Answer(DialogResult.OK);
 				Press(Node("管理员"),MouseButtons.Right);
 				Call("miDelGroup_Click");
 				Assert.Equal("管理员组不能删除！",messages[1]);
@@ -226,7 +223,23 @@ namespace Gardelia.RightsManage.Tests
 					main.Menu.MenuItems[0].MenuItems.Add(1,new MenuItem("-"));
 				main.Show();
 				WhenShown("FrmMenuPermissions",delegate(Form o) { f=(FrmMenuPermissions)o; act(); });
-				main.Menu.MenuItems[0].MenuItems[0].PerformClick();
+				using(Timer boxes=new Timer())
+				{
+					//记下每个消息框的内容并以answer回答
+					boxes.Interval=50;
+					boxes.Tick+=delegate
+					{
+						foreach(Form m in Application.OpenForms)
+							if(m.GetType().Name=="MessageBoxForm" && m.Visible && m.DialogResult==DialogResult.None)
+							{
+								messages.Add((string)m.GetType().GetField("msgbox_text",Private).GetValue(m));
+								m.DialogResult=answer;
+								return;
+							}
+					};
+					boxes.Start();
+					main.Menu.MenuItems[0].MenuItems[0].PerformClick();
+				}
 			}
 			if(error!=null)
 				throw new Exception("in the dialog",error);
@@ -254,15 +267,6 @@ namespace Gardelia.RightsManage.Tests
 					shown.Close();
 			};
 			t.Start();
-		}
-
-		private void Answer(DialogResult result)
-		{
-			WhenShown("MessageBoxForm",delegate(Form m)
-			{
-				messages.Add((string)m.GetType().GetField("msgbox_text",Private).GetValue(m));
-				m.DialogResult=result;
-			});
 		}
 
 		private void AddGroup(string group,string bm)
