@@ -1,7 +1,6 @@
 namespace Gardelia.Common
 {
 	using System;
-	using System.Collections;
 	using System.Data;
 	using System.Windows.Forms;
 
@@ -28,15 +27,10 @@ namespace Gardelia.Common
 		/// </summary>
 		public static void DeleteFromDataView(DataView dv,string field,string value)
 		{
-			ArrayList rows=new ArrayList();
-			foreach(DataRowView drv in dv)
+			DataRowView drv;
+			while((drv=FindInDataView(dv,field,value))!=null)
 			{
-				if(drv[field].ToString()==value)
-					rows.Add(drv.Row);
-			}
-			foreach(DataRow dr in rows)
-			{
-				dr.Delete();
+				drv.Row.Delete();
 			}
 		}
 
