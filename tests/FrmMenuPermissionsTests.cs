@@ -229,13 +229,11 @@ namespace Gardelia.RightsManage.Tests
 					boxes.Interval=50;
 					boxes.Tick+=delegate
 					{
-						foreach(Form m in Application.OpenForms)
-							if(m.GetType().Name=="MessageBoxForm" && m.Visible && m.DialogResult==DialogResult.None)
-							{
-								messages.Add((string)m.GetType().GetField("msgbox_text",Private).GetValue(m));
-								m.DialogResult=answer;
-								return;
-							}
+						Form m=Shown("MessageBoxForm");
+						if(m==null || m.DialogResult!=DialogResult.None)
+							return;
+						messages.Add((string)m.GetType().GetField("msgbox_text",Private).GetValue(m));
+						m.DialogResult=answer;
 					};
 					boxes.Start();
 					main.Menu.MenuItems[0].MenuItems[0].PerformClick();
@@ -254,10 +252,7 @@ namespace Gardelia.RightsManage.Tests
 			t.Interval=50;
 			t.Tick+=delegate
 			{
-				Form shown=null;
-				foreach(Form o in Application.OpenForms)
-					if(o.GetType().Name==type && o.Visible)
-						shown=o;
+				Form shown=Shown(type);
 				if(shown==null)
 					return;
 				t.Dispose();
@@ -267,6 +262,14 @@ namespace Gardelia.RightsManage.Tests
 					shown.Close();
 			};
 			t.Start();
+		}
+
+		private static Form Shown(string type)
+		{
+			foreach(Form o in Application.OpenForms)
+				if(o.GetType().Name==type && o.Visible)
+					return o;
+			return null;
 		}
 
 		private void AddGroup(string group,string bm)
