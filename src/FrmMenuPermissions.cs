@@ -833,8 +833,8 @@ namespace Gardelia.RightsManage
 				groupLast=tnUserLast.Text;//若该节点是parent则是自己的组
 				if(tnUserLast.Parent!=null)
 					groupLast=tnUserLast.Parent.Text;
-				if(tnUserNow!=null && tnUserNow.Parent!=null)
-					groupNow=tnUserNow.Parent.Text;
+				if(e.Node.Parent!=null)
+					groupNow=e.Node.Parent.Text;
 
 				if(groupNow!=groupLast)
 				{

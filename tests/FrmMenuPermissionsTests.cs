@@ -63,6 +63,9 @@ namespace Gardelia.RightsManage.Tests
 			Open(delegate
 			{
 				Press(Node("ops"),MouseButtons.Left);
+				//不经鼠标（如用键盘）选到该组的用户再回到该组
+				Get<TreeView>("tvUsers").SelectedNode=Node("User1");
+				Get<TreeView>("tvUsers").SelectedNode=Node("ops");
 				UltraTreeNode sys=Get<UltraTree>("treeMenu").Nodes[0].Nodes[0];
 				Assert.Equal(CheckState.Checked,sys.Nodes[1].CheckedState);
 				Assert.Equal(CheckState.Indeterminate,sys.CheckedState);
