@@ -488,9 +488,9 @@ namespace Gardelia.RightsManage
 			LoadMenuToTree(this.treeMenu);
 			LoadUserToTree(this.tvUsers);
 			
+			cmbBM.SelectedIndex=0;
 			this.tvUsers.SelectedNode=this.tvUsers.Nodes[0];
 
-			cmbBM.SelectedIndex=0;
 			btnDelGroup.Visible=false;
 		}
 

@@ -11,7 +11,7 @@ namespace Gardelia.RightsManage.Tests
 
 	/// <summary>
 	/// 从主窗口的菜单打开用户菜单授权管理，像用户那样操作；每个测试从新的数据文件开始：
-	/// 管理员(默认管理员)、dev、ops(User1，已授权“退出”)，部门“财务部”
+	/// 管理员(默认管理员，部门“财务部”)、dev、ops(User1，已授权“退出”)
 	/// </summary>
 	public class FrmMenuPermissionsTests
 	{
@@ -27,6 +27,7 @@ namespace Gardelia.RightsManage.Tests
 			File.Delete(DataFile);
 			DA.LoadDSMenuManage();
 			DataSet ds=DA.DSMenuManage;
+			ds.Tables["Group"].Rows[0]["userbm"]="财务部";
 			ds.Tables["Group"].Rows.Add(new object[] {"dev",""});
 			ds.Tables["Group"].Rows.Add(new object[] {"ops",""});
 			ds.Tables["User"].Rows.Add(new object[] {"u1","User1","ops",DA.DBProvider.Encrypter.EncryptString("pw")});
@@ -149,6 +150,7 @@ namespace Gardelia.RightsManage.Tests
 				Get<Button>("btnOK").PerformClick();
 			});
 			DA.LoadDSMenuManage();
+			Assert.Equal("财务部",Row("Group","usergroup='管理员'")["userbm"]);
 			Assert.Equal("财务部",Row("Group","usergroup='ops2'")["userbm"]);
 			DataRow user=Row("User","userid='u9'");
 			Assert.Equal("User9 ops2 new",user["username"]+" "+user["usergroup"]+" "+DA.DBProvider.Encrypter.DecryptString((string)user["userpwd"]));
