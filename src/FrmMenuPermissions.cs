@@ -507,6 +507,7 @@ namespace Gardelia.RightsManage
 		/// <param name="tree"></param>
 		private void LoadGroupMenu(string group,UltraTree tree)
 		{
+			tnMenuNow=null;//以下是程序设置的选中状态，不是用户点击的节点
 			tree.BeginUpdate();
 	
 			if(group==DA.AdminGroup)

@@ -77,6 +77,10 @@ namespace Gardelia.RightsManage.Tests
 				Check(sys.Nodes[1]);
 				Assert.Equal(CheckState.Indeterminate,sys.CheckedState);
 				Press(Node("dev"),MouseButtons.Left);
+				//点过的节点在载入另一组的菜单时不再当作用户点击
+				Check(sys);
+				Press(Node("ops"),MouseButtons.Left);
+				Assert.Equal(CheckState.Checked,sys.Nodes[0].CheckedState);
 				Get<Button>("btnOK").PerformClick();
 			});
 			DataView dv=DA.GetGroupMenu("ops",true);
