@@ -564,6 +564,10 @@ namespace Gardelia.RightsManage
 			{
 				node.CheckedState=CheckState.Indeterminate;
 			}
+			else if(nSelected==node.Nodes.Count)
+			{
+				node.CheckedState=CheckState.Checked;
+			}
 		}
 
 		/// <summary>
