@@ -963,6 +963,7 @@ namespace Gardelia.RightsManage
 					DA.DSMenuManage.Tables["Group"].Rows.Add(dr);
 				}
 			}
+			fg.Dispose();
 		}
 
 		private void miDelGroup_Click(object sender, System.EventArgs e)
@@ -1029,6 +1030,7 @@ namespace Gardelia.RightsManage
 					DA.DSMenuManage.Tables["User"].Rows.Add(dr);
 				}
 			}
+			fu.Dispose();
 		}
 
 		private void miDelUser_Click(object sender, System.EventArgs e)
