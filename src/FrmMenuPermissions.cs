@@ -865,7 +865,7 @@ namespace Gardelia.RightsManage
 						if(drvGroup!=null)
 						{
 							drvGroup[DA.GroupTableInfo.FieldGroup]=this.txtGroup.Text;
-							drvGroup["userbm"]=cmbBM.Text;
+							drvGroup[DA.GroupTableInfo.FieldBM]=cmbBM.Text;
 							tnUserLast.Text=this.txtGroup.Text;
 							tnUserLast.Tag=cmbBM.Text;
 						}
@@ -959,7 +959,7 @@ namespace Gardelia.RightsManage
 					//增加到数据库中
 					DataRow dr=DA.DSMenuManage.Tables["Group"].NewRow();
 					dr[DA.GroupTableInfo.FieldGroup]=fg.Group;
-					dr["userbm"]=fg.BM;
+					dr[DA.GroupTableInfo.FieldBM]=fg.BM;
 					DA.DSMenuManage.Tables["Group"].Rows.Add(dr);
 				}
 			}
