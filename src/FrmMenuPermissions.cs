@@ -56,7 +56,7 @@ namespace Gardelia.RightsManage
 		private System.Windows.Forms.Label lblBM;
 
 		private bool treeMenuChanged=false;
-		private System.Windows.Forms.Button button1;
+		private System.Windows.Forms.Button btnSave;
 		public FrmMenuPermissions(MainMenu mm)
 		{
 			InitializeComponent();
@@ -120,7 +120,7 @@ namespace Gardelia.RightsManage
 			this.btnDelGroup = new System.Windows.Forms.Button();
 			this.imageList1 = new System.Windows.Forms.ImageList(this.components);
 			this.btnAddGroup = new System.Windows.Forms.Button();
-			this.button1 = new System.Windows.Forms.Button();
+			this.btnSave = new System.Windows.Forms.Button();
 			this.splitter1 = new System.Windows.Forms.Splitter();
 			this.treeMenu = new Infragistics.Win.UltraWinTree.UltraTree();
 			this.groupBox1 = new System.Windows.Forms.GroupBox();
@@ -365,7 +365,7 @@ namespace Gardelia.RightsManage
 			// 
 			this.panel5.Controls.Add(this.btnDelGroup);
 			this.panel5.Controls.Add(this.btnAddGroup);
-			this.panel5.Controls.Add(this.button1);
+			this.panel5.Controls.Add(this.btnSave);
 			this.panel5.Dock = System.Windows.Forms.DockStyle.Bottom;
 			this.panel5.Location = new System.Drawing.Point(0, 420);
 			this.panel5.Name = "panel5";
@@ -410,21 +410,21 @@ namespace Gardelia.RightsManage
 			this.btnAddGroup.Visible = false;
 			this.btnAddGroup.Click += new System.EventHandler(this.miAddGroup_Click);
 			// 
-			// button1
+			// btnSave
 			// 
-			this.button1.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
-			this.button1.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
-			this.button1.ImageIndex = 3;
-			this.button1.ImageList = this.imageList1;
-			this.button1.Location = new System.Drawing.Point(64, 0);
-			this.button1.Name = "button1";
-			this.button1.RightToLeft = System.Windows.Forms.RightToLeft.No;
-			this.button1.Size = new System.Drawing.Size(64, 23);
-			this.button1.TabIndex = 0;
-			this.button1.Text = "保 存";
-			this.button1.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
-			this.button1.Visible = false;
-			this.button1.Click += new System.EventHandler(this.button1_Click);
+			this.btnSave.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
+			this.btnSave.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			this.btnSave.ImageIndex = 3;
+			this.btnSave.ImageList = this.imageList1;
+			this.btnSave.Location = new System.Drawing.Point(64, 0);
+			this.btnSave.Name = "btnSave";
+			this.btnSave.RightToLeft = System.Windows.Forms.RightToLeft.No;
+			this.btnSave.Size = new System.Drawing.Size(64, 23);
+			this.btnSave.TabIndex = 0;
+			this.btnSave.Text = "保 存";
+			this.btnSave.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+			this.btnSave.Visible = false;
+			this.btnSave.Click += new System.EventHandler(this.btnSave_Click);
 			// 
 			// splitter1
 			// 
@@ -1073,7 +1073,7 @@ namespace Gardelia.RightsManage
 			}
 		}
 
-		private void button1_Click(object sender, System.EventArgs e)
+		private void btnSave_Click(object sender, System.EventArgs e)
 		{
 			this.tvUsers.SelectedNode=this.tvUsers.Nodes[0];
 			DA.SaveDSMenuManage();

@@ -208,7 +208,7 @@ namespace Gardelia.RightsManage.Tests
 			Open(delegate
 			{
 				AddGroup("sales","");
-				Call("button1_Click");
+				Call("btnSave_Click");
 				Assert.Contains("sales",File.ReadAllText(DataFile));
 				AddGroup("temp","");
 				Get<Button>("btnCancel").PerformClick();
